@@ -1,0 +1,6 @@
+using VelmeRel;
+using UnityEngine;
+
+public class TestKelid : MonoBehaviour
+{
+}
