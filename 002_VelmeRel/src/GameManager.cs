@@ -256,7 +256,7 @@ public class GameManager : Singleton<GameManager> {
         }
 
         // Beating the overall record implies beating the bird record, so the bird notice is
-        // skipped then, though the bird record is still saved at game over if it was flagged.
+        // skipped then; the bird record is flagged without it and saved at game over.
         if (_currentScore > _highScore) {
             // The notice shows once per round; the high score keeps tracking the current score
             // afterwards.
@@ -265,6 +265,7 @@ public class GameManager : Singleton<GameManager> {
                 StartCoroutine(HudManager.Instance.ShowNotification(message));
                 _newRecord = true;
             }
+            _newBirdRecord = true;
             _highScore = _currentScore;
             HudManager.Instance.SetHighScoreText(_highScore);
         }
@@ -476,7 +477,7 @@ public class GameManager : Singleton<GameManager> {
     }
 
     public bool HasTapsellVideo() {
-        return InterestialAdManager.Instance.IsAdAvailable;
+        return TapsellHelper.Instance.IsAdAvailable;
     }
 
     public void RemoveAdadAds() {

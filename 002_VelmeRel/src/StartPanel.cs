@@ -19,20 +19,15 @@ public class StartPanel : MonoBehaviour
     public GameObject block;
     public GameObject subscribeButton;
     public GameObject unsubscribeButton;
-    /// <summary>
-    /// Subscribes to OnInventory here, but unsubscribes in OnDisable, so after the first disable
-    /// re-enabling never re-subscribes.
-    /// </summary>
     void Awake()
     {
         Instance = this;
         _gameManager = GameManager.INSTANCE;
-        
-        Alraren.Instance.iap.OnInventory += SetSubButton;
     }
 
     void OnEnable()
     {
+        Alraren.Instance.iap.OnInventory += SetSubButton;
         // The inventory check result arrives through OnInventory, which calls SetSubButton.
         Alraren.Instance.iap.CheckInventory();
         SetInfo();

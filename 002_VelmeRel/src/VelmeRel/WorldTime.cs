@@ -82,7 +82,7 @@ namespace VelmeRel {
 
 			if (Debug.isDebugBuild)
 			{
-				TimeSpan ad = new TimeSpan(additionalDays, 0, 0, 0);
+				TimeSpan ad = new TimeSpan(testAdditionalDays, 0, 0, 0);
 				if (onDone != null)
 					onDone(result + ad);
 			}

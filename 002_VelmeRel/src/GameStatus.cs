@@ -1,0 +1,9 @@
+public enum GameStatus {
+    StartMenu,
+    GoReady,
+    Ready,
+    PlayGame,
+    PauseGame,
+    GameOver,
+    Tutorial
+}

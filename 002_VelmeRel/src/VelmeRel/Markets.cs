@@ -1,0 +1,10 @@
+namespace VelmeRel
+{
+	/// <summary>
+	/// The store that the game is published on.
+	/// </summary>
+	public enum Markets
+	{
+		Bazaar
+	}
+}

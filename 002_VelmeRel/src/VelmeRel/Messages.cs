@@ -1,0 +1,11 @@
+namespace VelmeRel
+{
+	public enum Messages
+	{
+		CongratsOnSubscribe,
+		CannotConnectToServerToFetchTime,
+		ReturnToMarket,
+		NoInternetAccess,
+		UserCancellationOnMarket
+	}
+}
