@@ -139,6 +139,8 @@ public static class Scenes
         startPanel.BirdCountCouldBuyText = Badge(startPanel);
         Fill(startPanel);
 
+        birdStore.NoFishPanel = Make("NoFishPanel", canvas, false);
+        Add<Text>("Title", birdStore.NoFishPanel.transform).text = "Not enough fish";
         birdStore.MyBuyMessage = buyMessage;
         birdStore.MyFishStore = fishStore;
         Fill(birdStore);

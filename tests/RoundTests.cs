@@ -38,8 +38,8 @@ public class RoundTests : GameTest
         Game.CurrentBirdModel.transform.position = fish.transform.position;
         Frame();
 
-        Text popup = GameObject.Find("AddedScore(Clone)").GetComponent<Text>();
-        Assert.Equal("+ " + fish.Score, popup.text);
+        Text popup = Assert.Single(EngineLoop.AllObjects, go => go.name == "AddedScore(Clone)" && go.activeSelf
+            && go.GetComponent<Text>().text == "+ " + fish.Score).GetComponent<Text>();
         Assert.Equal(fish.MyColor, popup.color);
         Game.CurrentBirdModel.transform.position = new Vector3(-1, -5);
         Run(1.1f);
