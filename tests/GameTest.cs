@@ -104,13 +104,14 @@ public abstract class GameTest : IDisposable
         Frame();
     }
 
-    /// <summary>Taps once a second, which keeps the bird near its height, until the condition holds.</summary>
+    /// <summary>Taps whenever the bird drops below where it started, until the condition holds.</summary>
     protected static void FlyUntil(Func<bool> condition, float seconds = 60)
     {
         for (float t = 0; !condition(); t += Program.FrameTime)
         {
             Assert.True(t < seconds, "the condition did not come while flying");
-            if (Game.Status == GameStatus.PlayGame && Mathf.FloorToInt(t) != Mathf.FloorToInt(t - Program.FrameTime))
+            Bird bird = Game.CurrentBirdModel;
+            if (Game.Status == GameStatus.PlayGame && bird.transform.position.y < bird.FirstPosition.y)
                 Tap();
             else
                 Frame();
@@ -125,8 +126,10 @@ public abstract class GameTest : IDisposable
         Tap();
     }
 
+    /// <summary>A fish that can be eaten, above the water.</summary>
     protected static Fish LiveFish() => EngineLoop.AllObjects.Where(go => go.activeInHierarchy)
-        .Select(go => go.GetComponent<Fish>()).FirstOrDefault(fish => fish != null && fish.MyCollider.enabled);
+        .Select(go => go.GetComponent<Fish>())
+        .FirstOrDefault(fish => fish != null && fish.MyCollider.enabled && fish.transform.position.y > Game.WaterYPosition + 1);
 
     /// <summary>Flies until a live fish comes, then puts the bird on it.</summary>
     protected static Fish EatAFish()

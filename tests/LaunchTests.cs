@@ -80,7 +80,8 @@ public class LaunchTests : GameTest
         Game.AddFishRewards(GiftPanel.PrefsTelegramRewardsIsAdded, 500);
         StartRound();
         EatAFish();
-        Game.GameOver();
+        while (Game.Status != GameStatus.GameOver)
+            Frame();
         int score = Game.CurrentScore;
 
         Restart();

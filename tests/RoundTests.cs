@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -35,16 +36,19 @@ public class RoundTests : GameTest
         StartRound();
         Fish fish = null;
         FlyUntil(() => (fish = LiveFish()) != null && fish.Score > 1);
+        Text[] shown = Popups();
         Game.CurrentBirdModel.transform.position = fish.transform.position;
         Frame();
 
-        Text popup = Assert.Single(EngineLoop.AllObjects, go => go.name == "AddedScore(Clone)" && go.activeSelf
-            && go.GetComponent<Text>().text == "+ " + fish.Score).GetComponent<Text>();
+        Text popup = Popups().Except(shown).First(text => text.text == "+ " + fish.Score);
         Assert.Equal(fish.MyColor, popup.color);
         Game.CurrentBirdModel.transform.position = new Vector3(-1, -5);
         Run(1.1f);
         Assert.False(popup.gameObject.activeSelf);
     }
+
+    static Text[] Popups() => EngineLoop.AllObjects.Where(go => go.name == "AddedScore(Clone)" && go.activeSelf)
+        .Select(go => go.GetComponent<Text>()).ToArray();
 
     [Fact]
     public void FallingIntoTheWaterSplashesAndEndsTheRound()
