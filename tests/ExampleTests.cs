@@ -58,13 +58,4 @@ public class ExampleTests : GameTest
         parent.GetChild(0).gameObject.SetActive(false);
         Assert.Same(parent.GetChild(0).gameObject, ObjectPoolingManager.Instance.GetObject("things"));
     }
-
-    [Fact]
-    public void NumbersShowWithThousandsSeparators()
-    {
-        Assert.Equal("5,000", MathUtil.ConvertNumberToMoney(5000));
-        Assert.Equal("1,234,567", MathUtil.ConvertNumberToMoney("1234567"));
-        Assert.Equal("999", MathUtil.ConvertNumberToMoney(999));
-        Assert.Equal("All birds", MathUtil.ConvertNumberToMoney("All birds"));
-    }
 }

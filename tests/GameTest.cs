@@ -126,10 +126,10 @@ public abstract class GameTest : IDisposable
         Tap();
     }
 
-    /// <summary>A fish that can be eaten, above the water.</summary>
+    /// <summary>A fish that can be eaten, above the crocodile's reach.</summary>
     protected static Fish LiveFish() => EngineLoop.AllObjects.Where(go => go.activeInHierarchy)
         .Select(go => go.GetComponent<Fish>())
-        .FirstOrDefault(fish => fish != null && fish.MyCollider.enabled && fish.transform.position.y > Game.WaterYPosition + 1);
+        .FirstOrDefault(fish => fish != null && fish.MyCollider.enabled && fish.transform.position.y > Game.WaterYPosition + 2.5f);
 
     /// <summary>Flies until a live fish comes, then puts the bird on it.</summary>
     protected static Fish EatAFish()

@@ -130,6 +130,32 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void BeatingOnlyTheBirdsRecordNoticesAndSavesItButNotTheOverallOne()
+    {
+        EnterGame();
+        StartRound();
+        while (Game.CurrentScore < 12 && Game.Status == GameStatus.PlayGame)
+            EatAFish();
+        Game.CurrentBirdModel.transform.position = new Vector3(-1, -5);
+        Run(1);
+        int best = Game.HighScore;
+
+        Game.FreeAllBirds();
+        Game.SelectNewBird(1);
+        Hud.MenuButtonGameOverClicked();
+        StartRound();
+        EatAFish();
+        Assert.Contains("Pelican", Hud.NotificationText.text);
+        Game.CurrentBirdModel.transform.position = new Vector3(-1, -5);
+        Run(1);
+
+        Assert.True(Game.CurrentScore < best);
+        Assert.Equal(best, Game.HighScore);
+        Assert.Equal(Game.CurrentScore, Game.Birds[1].Record);
+        Assert.Equal(best, Game.Birds[0].Record);
+    }
+
+    [Fact]
     public void PlayAgainStartsAFreshRound()
     {
         EnterGame();
