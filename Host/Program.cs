@@ -92,16 +92,17 @@ public static class Program
     static float Seconds(string[] words) => words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1;
 
     /// <summary>
-    /// Does what a button does: calls the public method on the active object of that name, or on an
-    /// active component of that type, or the static method of that type.
+    /// Does what a button does: calls the public method on the object of that name or on a component
+    /// of that type, active ones first, as a button may point at a hidden panel; or the static method
+    /// of that type.
     /// </summary>
     static void Call(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
         string name = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-        Component[] components = EngineLoop.AllObjects.Where(go => go.activeInHierarchy)
+        Component[] components = EngineLoop.AllObjects
             .SelectMany(go => go.GetComponents(typeof(Component)).Where(c => go.name == name || c.GetType().Name == name))
-            .OrderBy(c => c.name == name ? 0 : 1).ToArray();
+            .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ThenBy(c => c.name == name ? 0 : 1).ToArray();
         IEnumerable<(object, MethodInfo)> candidates = components
             .SelectMany(c => c.GetType().GetMethods().Select(m => ((object)c, m)))
             .Concat(AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).Where(t => t.Name == name)
@@ -117,7 +118,7 @@ public static class Program
                 Console.WriteLine(result);
             return;
         }
-        Console.WriteLine("! no active " + name + " with a public " + methodName + " taking " + args.Length + " argument(s)");
+        Console.WriteLine("! no " + name + " with a public " + methodName + " taking " + args.Length + " argument(s)");
     }
 
     static object Convert(string arg, Type type)
