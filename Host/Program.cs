@@ -67,6 +67,9 @@ public static class Program
             case "wait":
                 EngineLoop.Run(Seconds(words), FrameTime);
                 break;
+            case "call" when words.Length > 1 && !Scenes.Buttons.Any(b => b.Handler == words[1] && (b.ShownBy == null || Shown(b.ShownBy))):
+                Console.WriteLine("! no shown button calls " + words[1]);
+                break;
             case "call" when words.Length > 1:
                 Call(words[1], words.Skip(2).ToArray());
                 EngineLoop.Frame(FrameTime);
@@ -89,20 +92,21 @@ public static class Program
         }
     }
 
+    static bool Shown(string name) => EngineLoop.AllObjects.Any(go => go.name == name && go.activeInHierarchy);
+
     static float Seconds(string[] words) => words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1;
 
     /// <summary>
-    /// Does what a button does: calls the public method on the object of that name or on a component
-    /// of that type, active ones first, as a button may point at a hidden panel; or the static method
-    /// of that type.
+    /// Does what a button does: calls the public method on a component of that type, active ones
+    /// first, as a button may point at a hidden panel; or the static method of that type.
     /// </summary>
     static void Call(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
         string name = target.Substring(0, dot), methodName = target.Substring(dot + 1);
         Component[] components = EngineLoop.AllObjects
-            .SelectMany(go => go.GetComponents(typeof(Component)).Where(c => go.name == name || c.GetType().Name == name))
-            .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ThenBy(c => c.name == name ? 0 : 1).ToArray();
+            .SelectMany(go => go.GetComponents(typeof(Component)).Where(c => c.GetType().Name == name))
+            .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ToArray();
         IEnumerable<(object, MethodInfo)> candidates = components
             .SelectMany(c => c.GetType().GetMethods().Select(m => ((object)c, m)))
             .Concat(AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).Where(t => t.Name == name)
@@ -112,24 +116,11 @@ public static class Program
             ParameterInfo[] parameters = method.GetParameters();
             if (method.Name != methodName || args.Length > parameters.Length || parameters.Skip(args.Length).Any(p => !p.HasDefaultValue))
                 continue;
-            object[] values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
-            object result = method.Invoke(method.IsStatic ? null : instance, values);
-            if (method.ReturnType != typeof(void))
-                Console.WriteLine(result);
+            object[] values = parameters.Select((p, i) => i < args.Length ? System.Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+            method.Invoke(method.IsStatic ? null : instance, values);
             return;
         }
         Console.WriteLine("! no " + name + " with a public " + methodName + " taking " + args.Length + " argument(s)");
-    }
-
-    static object Convert(string arg, Type type)
-    {
-        if (type == typeof(GameObject))
-            return GameObject.Find(arg);
-        if (typeof(Component).IsAssignableFrom(type))
-            return GameObject.Find(arg).GetComponent(type);
-        if (type.IsEnum)
-            return Enum.Parse(type, arg, true);
-        return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
     }
 
     /// <summary>Prints an active object with its texts, sprites and colours, then its active children.</summary>

@@ -10,6 +10,60 @@ public static class Scenes
 {
     public const string First = "Loader";
 
+    /// <summary>
+    /// What the scenes' buttons call, as a scene file wires them: each handler with the object that
+    /// shows its button. The Intro's part, which the project does not hold, and the examples scene,
+    /// which no button opens, are shown by none and stay open to the start.
+    /// </summary>
+    public static readonly (string Handler, string ShownBy)[] Buttons =
+    {
+        ("Alraren.PhoneNumberRegistered", null),
+        ("Alraren.IntroDone", null),
+        ("Application.LoadLevel", null),
+        ("MessageBox.OKButton_Click", "messageLayout"),
+        ("MessageBox.YesButton_Click", "questionLayout"),
+        ("MessageBox.NoButton_Click", "questionLayout"),
+        ("MessageBox.CloseButton_Click", "MessageBox"),
+        ("GameManager.ReadyGameWrapper", "StartPanel"),
+        ("StartPanel.StoreButtonClicked", "StartPanel"),
+        ("StartPanel.GiftButtonClicked", "StartPanel"),
+        ("StartPanel.StarButtonClicked", "StartPanel"),
+        ("StartPanel.CreditClicked", "StartPanel"),
+        ("StartPanel.SubscribeClick", "subscribeButton"),
+        ("StartPanel.UnsubscribeButton_Click", "unsubscribeButton"),
+        ("HudManager.PauseButtonClicked", "PauseButton"),
+        ("HudManager.OpenFishStoreClicked", "AllFishCountText"),
+        ("HudManager.ResumeButtonPauseClicked", "PauseMenuPanel"),
+        ("HudManager.ResetButtonPauseClicked", "PauseMenuPanel"),
+        ("HudManager.MenuButtonPauseClicked", "PauseMenuPanel"),
+        ("GameManager.ReadyAgainWrapper", "GameOverPanel"),
+        ("HudManager.MenuButtonGameOverClicked", "GameOverPanel"),
+        ("GameOverPanel.StoreButtonClicked", "GameOverPanel"),
+        ("GameOverPanel.GiftButtonClicked", "GameOverPanel"),
+        ("BirdStore.LeftButtonClicked", "BirdStore"),
+        ("BirdStore.RightButtonClicked", "BirdStore"),
+        ("BirdStore.BirdButtonClicked", "BirdStore"),
+        ("BirdStore.CloseButton", "BirdStore"),
+        ("BirdStore.OnnotenoghFishOk", "NoFishPanel"),
+        ("BuyMessage.YesButtonClicked", "BuyMessage"),
+        ("BuyMessage.NoButtonClicked", "BuyMessage"),
+        ("FishStore.LeftButtonClicked", "FishStore"),
+        ("FishStore.RightButtonClicked", "FishStore"),
+        ("FishStore.BuyPackage", "FishStore"),
+        ("FishStore.CloseButtonClicked", "FishStore"),
+        ("GiftPanel.AdVideoButtonClicked", "GiftPanel"),
+        ("GiftPanel.TelegramButtonClicked", "GiftPanel"),
+        ("GiftPanel.InstagramButtonClicked", "GiftPanel"),
+        ("GiftPanel.CloseButtonClicked", "GiftPanel"),
+        ("SettingsPanel.CreditClicked", "SettingsPanel"),
+        ("SettingsPanel.CloseButtonClicked", "SettingsPanel"),
+        ("CreditPanel.CloseButtonClicked", "CreditPanel"),
+        ("GeneralMessage.OkButtonPressed", "GeneralMessage"),
+        ("QuitMessage.YesButtonPressed", "QuitMessage"),
+        ("QuitMessage.NoButtonPressed", "QuitMessage"),
+        ("DailyRewardMessage.OkButtonClicked", "DailyRewardMessage")
+    };
+
     public static void Register()
     {
         EngineLoop.RegisterScene(First, BuildLoader);
