@@ -67,7 +67,7 @@ public static class Program
             case "wait":
                 EngineLoop.Run(Seconds(words), FrameTime);
                 break;
-            case "call" when words.Length > 1 && !Scenes.Buttons.Any(b => b.Handler == words[1] && (b.ShownBy == null || Shown(b.ShownBy))):
+            case "call" when words.Length > 1 && !Scenes.Buttons.Any(b => b.Handler == words[1] && (b.ShownBy == null || GameObject.Find(b.ShownBy) != null)):
                 Console.WriteLine("! no shown button calls " + words[1]);
                 break;
             case "call" when words.Length > 1:
@@ -91,8 +91,6 @@ public static class Program
                 break;
         }
     }
-
-    static bool Shown(string name) => EngineLoop.AllObjects.Any(go => go.name == name && go.activeInHierarchy);
 
     static float Seconds(string[] words) => words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1;
 
