@@ -78,6 +78,7 @@ public class MenuTests : GameTest
         Find<BuyMessage>().NoButtonClicked();
         Assert.True(Shown("BirdStore"));
         Assert.False(Shown("BuyMessage"));
+        Assert.Equal("KingfisherIcon", Sprite("LeftBirdOutImage"));
 
         store.BirdButtonClicked();
         Find<BuyMessage>().YesButtonClicked();
@@ -102,6 +103,12 @@ public class MenuTests : GameTest
         store.BirdButtonClicked();
         Assert.Equal(0, Game.CurrentBirdIndex);
         Assert.Equal(0, EncryptedPlayerPrefs.GetInt("CurrentBirdIndex", -1));
+
+        store.RightButtonClicked();
+        store.RightButtonClicked();
+        store.CloseButton();
+        Find<StartPanel>().StoreButtonClicked();
+        Assert.Equal("GullIcon", Sprite("RightBirdOutImage"));
     }
 
     [Fact]

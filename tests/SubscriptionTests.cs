@@ -9,15 +9,15 @@ public class SubscriptionTests : GameTest
 {
     const string Phone = "989121234567";
 
-    static void Pay(string token = "token-1")
+    static void Pay(string token = "token-1", string phone = Phone)
     {
         Alraren.Instance.iap.paidToken = token;
-        Alraren.Instance.iap.paidPhoneNumber = Phone;
+        Alraren.Instance.iap.paidPhoneNumber = phone;
     }
 
-    static void Subscribe()
+    static void Subscribe(string phone = Phone)
     {
-        Pay();
+        Pay("token-1", phone);
         Find<StartPanel>().SubscribeClick();
         Frame();
         Assert.Equal("Daily reward for 1 day(s): 1000 fish", Text("messageText"));
@@ -93,6 +93,48 @@ public class SubscriptionTests : GameTest
         Frame();
         Frame();
         Assert.Equal(2000, Game.AllFishCount);
+    }
+
+    [Fact]
+    public void TheDaysSinceTheLastRewardCountAcrossTheNewYear()
+    {
+        Launch();
+        Pay();
+        DateTime today = DateTime.UtcNow.AddHours(3.5).Date;
+        WorldTime.Instance.testAdditionalDays = (new DateTime(today.Year + 1, 1, 1) - today).Days;
+        ObscuredPrefs.SetInt("AlrarenLastReward", new DateTime(today.Year, 12, 30).DayOfYear);
+        Alraren.GetUserState(state => { });
+        Frame();
+        Assert.Equal("Daily reward for 2 day(s): 2000 fish", Text("messageText"));
+    }
+
+    [Fact]
+    public void ATimeAnswerWithoutADateEndsTheWaitWithTheErrorMessage()
+    {
+        Launch();
+        Pay();
+        Server.timeFailure = "{\"status\":\"FAILED\",\"message\":\"Invalid API key.\"}";
+        Alraren.GetUserState(state => { });
+        Frame();
+        Assert.False(Alraren.Instance.waitOverlay.activeSelf);
+        Assert.Equal("Could not reach the server to get the time.", Text("messageText"));
+    }
+
+    [Fact]
+    public void WithNoPhoneNumberTheStatusCheckAndTheUnsubscribeStillAskTheServer()
+    {
+        EnterGame();
+        bool? registered = null;
+        Alraren.Instance.IsUserRegistered(state => registered = state);
+        Frame();
+        Assert.False(registered);
+
+        Subscribe("");
+        Server.AddSubscription("token-1", "");
+        Find<StartPanel>().UnsubscribeButton_Click();
+        Frame();
+        Assert.False(Shown("block"));
+        Assert.False(Alraren.IsRegistered);
     }
 
     [Fact]

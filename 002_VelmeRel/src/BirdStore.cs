@@ -87,7 +87,7 @@ public class BirdStore : MonoBehaviour
             }
             else
             {
-                LeftBirdOutImage.sprite = _gameManager.Birds[_birdsCount - 2].IconSprite;
+                LeftBirdOutImage.sprite = _gameManager.Birds[_index + _birdsCount - 2].IconSprite;
             }
 
             //right in
@@ -107,7 +107,7 @@ public class BirdStore : MonoBehaviour
             }
             else
             {
-                RightBirdOutImage.sprite = _gameManager.Birds[1].IconSprite;
+                RightBirdOutImage.sprite = _gameManager.Birds[_index + 2 - _birdsCount].IconSprite;
             }
 
             CenterBirdImage.sprite = _gameManager.Birds[_index].IconSprite;

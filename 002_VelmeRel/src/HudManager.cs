@@ -141,7 +141,7 @@ public class HudManager : MonoBehaviour {
 		ScorePanel.SetActive(true);
 		HighScorePanel.SetActive(true);
 
-		ShowTutorial(TutorialType.Jump);
+		HideTutorial();
 
 		ReadyTextObject.SetActive(true);
 
@@ -154,7 +154,7 @@ public class HudManager : MonoBehaviour {
 		StartGamePanel.SetActive(false);
 		MyGameOverPanel.gameObject.SetActive(false);
 
-		HideTutorial();
+		ShowTutorial(TutorialType.Jump);
 	}
 
 	// Called from GameManager

@@ -145,8 +145,8 @@ public class PlatformManager : MonoBehaviour, IGenerator {
 
     private void CreateFish(MovableObject movableObject, float xPosition) {
         movableObject.SetSpeed(speed);
-        // The handler is added on every reuse of a pooled object, so handlers accumulate and
-        // DestroyObject can run more than once per exit.
+        // Removed first, so a pooled object reused again keeps one handler.
+        movableObject.destroyObject -= DestroyObject;
         movableObject.destroyObject += DestroyObject;
         float yPos = Random.Range(fishY.x, fishY.y);
         movableObject.transform.position = new Vector3(xPosition, yPos, 0);
@@ -158,6 +158,7 @@ public class PlatformManager : MonoBehaviour, IGenerator {
 
     private void CreateRock(MovableObject lastObject, float xPosition, bool isMove) {
         lastObject.SetSpeed(speed);
+        lastObject.destroyObject -= DestroyObject;
         lastObject.destroyObject += DestroyObject;
 
         float yPos = lastObject.transform.position.y;

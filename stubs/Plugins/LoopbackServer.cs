@@ -18,6 +18,9 @@ public class LoopbackServer : IDisposable
     /// <summary>The analytics events recorded, each as its event and phone.</summary>
     public readonly List<string> events = new List<string>();
 
+    /// <summary>When a test's own call sets it, the world-time service answers with this body and no date.</summary>
+    public string timeFailure;
+
     public LoopbackServer(string address)
     {
         _listener.Prefixes.Add(address);
@@ -81,6 +84,8 @@ public class LoopbackServer : IDisposable
             }
             if (path.EndsWith("/get-time-zone") && query["zone"] == "Asia/Tehran")
             {
+                if (timeFailure != null)
+                    return timeFailure;
                 // Tehran keeps UTC+3:30 all year.
                 string now = DateTime.UtcNow.AddHours(3.5).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 return "{\"formatted\":\"" + now + "\",\"zoneName\":\"Asia/Tehran\"}";

@@ -227,6 +227,8 @@ namespace VelmeRel
 			else
 			{
 				int days = today.DayOfYear - LastRewardDay;
+				if (days < 0)
+					days += new DateTime(today.Year - 1, 12, 31).DayOfYear;
 				if (days > 0)
 					reward = days;
 			}
@@ -277,7 +279,7 @@ namespace VelmeRel
 			string baseURL = GetUrl() + "com.alraren.fisherbirds2/purchases/subscriptions/"+iap.dailySubscriptionItem+"/tokens/{0}:cancel?access_token=YOUR_ACCESS_TOKEN";
 
 			string phone = string.Empty;
-			if (string.IsNullOrEmpty(SubscribtionPhoneNumber))
+			if (string.IsNullOrEmpty(SubscribtionPhoneNumber) && !string.IsNullOrEmpty(PhoneNumber))
 			{
 				//for users who registered in server via error
 				phone = "98" + PhoneNumber.Substring(1);
@@ -341,7 +343,7 @@ namespace VelmeRel
 		private System.Collections.IEnumerator _IsUserRegistered(Action<bool> OnDone)
 		{
 			string phone = string.Empty;
-			if (string.IsNullOrEmpty(SubscribtionPhoneNumber))
+			if (string.IsNullOrEmpty(SubscribtionPhoneNumber) && !string.IsNullOrEmpty(PhoneNumber))
 			{
 				//for users who registered in server via error
 				phone = "98" + PhoneNumber.Substring(1);

@@ -72,6 +72,12 @@ namespace VelmeRel {
                 yield break;
             }
             string html = request.text;
+            if (html.IndexOf("formatted") == -1)
+            {
+                if (onError != null)
+                    onError(html);
+                yield break;
+            }
             string year = html.Substring(html.IndexOf("formatted") + 12, 4);
             string month = html.Substring(html.IndexOf("formatted") + 17, 2);
             string day = html.Substring(html.IndexOf("formatted") + 20, 2);
