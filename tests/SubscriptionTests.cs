@@ -9,15 +9,15 @@ public class SubscriptionTests : GameTest
 {
     const string Phone = "989121234567";
 
-    static void Pay(string token = "token-1", string phone = Phone)
+    static void Pay(string phone = Phone)
     {
-        Alraren.Instance.iap.paidToken = token;
+        Alraren.Instance.iap.paidToken = "token-1";
         Alraren.Instance.iap.paidPhoneNumber = phone;
     }
 
     static void Subscribe(string phone = Phone)
     {
-        Pay("token-1", phone);
+        Pay(phone);
         Find<StartPanel>().SubscribeClick();
         Frame();
         Assert.Equal("Daily reward for 1 day(s): 1000 fish", Text("messageText"));
