@@ -28,7 +28,7 @@ public class GameManager : Singleton<GameManager> {
 
     private const string PrefsHighScore = "HighScore";
     private const string PrefsCurrentBirdIndex = "CurrentBirdIndex";
-    private const string PrefsAllFlashCount = "AllFlashCount";
+    private const string PrefsAllFishCount = "AllFlashCount";
     private const string PrefsHighScoreBird = "HighScoreBird_";
     private const string PrefsSoldStatusBird = "SoldStatusBird_";
     private const string PrefsLastDayPlayed = "LastDayPlayed";
@@ -311,7 +311,7 @@ public class GameManager : Singleton<GameManager> {
         // An out-of-range stored index would break Birds lookups elsewhere.
         _currentBirdIndex = EncryptedPlayerPrefs.GetInt(PrefsCurrentBirdIndex, 0);
         _highScore = EncryptedPlayerPrefs.GetInt(PrefsHighScore, 0);
-        _allFishCount = EncryptedPlayerPrefs.GetInt(PrefsAllFlashCount, 0);
+        _allFishCount = EncryptedPlayerPrefs.GetInt(PrefsAllFishCount, 0);
 
         _highScoreCurrentBird = EncryptedPlayerPrefs.GetInt(PrefsHighScoreBird + _currentBirdIndex, 0);
 
@@ -344,7 +344,7 @@ public class GameManager : Singleton<GameManager> {
         // No check here that the total covers the price; callers must ensure it or the total goes
         // negative.
         _allFishCount -= Birds[index].Price;
-        EncryptedPlayerPrefs.SetInt(PrefsAllFlashCount, _allFishCount);
+        EncryptedPlayerPrefs.SetInt(PrefsAllFishCount, _allFishCount);
 
         // Animates the counter from the pre-purchase total down to the new one.
         StartCoroutine(HudManager.Instance.CountTo(_allFishCount + Birds[index].Price, _allFishCount));
@@ -394,7 +394,7 @@ public class GameManager : Singleton<GameManager> {
         // Zero or negative amounts are ignored and never reduce the total.
         if (newFish > 0) {
             _allFishCount += newFish;
-            EncryptedPlayerPrefs.SetInt(PrefsAllFlashCount, _allFishCount);
+            EncryptedPlayerPrefs.SetInt(PrefsAllFishCount, _allFishCount);
         }
     }
 
