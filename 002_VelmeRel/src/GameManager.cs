@@ -473,7 +473,7 @@ public class GameManager : Singleton<GameManager> {
     }
 
     public bool IsCatchedBeforeRewards(string rewardName) {
-        return EncryptedPlayerPrefs.GetInt(rewardName, 0) == 1 ? true : false;
+        return EncryptedPlayerPrefs.GetInt(rewardName, 0) == 1;
     }
 
     public bool HasTapsellVideo() {

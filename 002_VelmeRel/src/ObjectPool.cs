@@ -59,7 +59,7 @@ public class ObjectPool
         if (maxPoolSize > pooledObjects.Count)
         {
             var newObj = pooledObj[UnityEngine.Random.Range(0, pooledObj.Length)];
-            var newGameObj = GameObject.Instantiate(newObj, newObj.transform.position, Quaternion.identity) as GameObject;
+            var newGameObj = GameObject.Instantiate(newObj, newObj.transform.position, Quaternion.identity);
             newGameObj.transform.SetParent(_parent);
             pooledObjects.Add(newGameObj);
 
