@@ -32,15 +32,15 @@ namespace VelmeRel {
 
         public static void GetTime(Action<DateTime> onDone, Action<string> onError = null)
         {
-            Instance.FetchUctTime(onDone, onError);
+            Instance.FetchTime(onDone, onError);
         }
 
-        void FetchUctTime(Action<DateTime> onDone, Action<string> onError = null){
+        void FetchTime(Action<DateTime> onDone, Action<string> onError = null){
 			TimeSpan ts = DateTime.Now - localFetchingTime;
 			if (ts.TotalMinutes > 15)
 			{
 				//update 
-				StartCoroutine(_FetchUctTime(onDone, onError));
+				StartCoroutine(_FetchTime(onDone, onError));
 
 			}
 			else
@@ -61,7 +61,7 @@ namespace VelmeRel {
 			}
 		}
 
-        IEnumerator _FetchUctTime (Action<DateTime> onDone, Action<string> onError) {
+        IEnumerator _FetchTime (Action<DateTime> onDone, Action<string> onError) {
             DateTime result = DateTime.MinValue;
             WWW request = new WWW("https://api.timezonedb.com/v2.1/get-time-zone?key=YOUR_TIMEZONEDB_KEY&format=json&by=zone&zone=Asia/Tehran");
             yield return request;
