@@ -21,7 +21,7 @@ public class MessageBox : MonoBehaviour
         {
             MessageStruct ms = new MessageStruct();
             ms.messageText = message;
-            ms.method1 = done;
+            ms.yesMethod = done;
             ms.type = 2;
             Debug.Log("on queue " + message);
             queue.Add(ms);
@@ -43,8 +43,8 @@ public class MessageBox : MonoBehaviour
         {
             MessageStruct ms = new MessageStruct();
             ms.messageText = message;
-            ms.method1 = yes;
-            ms.method2 = no;
+            ms.yesMethod = yes;
+            ms.noMethod = no;
             ms.type = 1;
             queue.Add(ms);
         }
@@ -73,8 +73,8 @@ public class MessageBox : MonoBehaviour
         if (queue.Count > 0)
         {
             string m = queue[0].messageText;
-            System.Action a = queue[0].method1;
-            System.Action b = queue[0].method2;
+            System.Action a = queue[0].yesMethod;
+            System.Action b = queue[0].noMethod;
             int t = queue[0].type;
 
             if (t == 1)
@@ -117,6 +117,6 @@ public class MessageStruct
 {
     public string messageText;
     public int type;
-    public System.Action method1;
-    public System.Action method2;
+    public System.Action yesMethod;
+    public System.Action noMethod;
 }

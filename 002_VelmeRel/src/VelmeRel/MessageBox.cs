@@ -16,7 +16,7 @@ namespace VelmeRel {
             if (myGameObject.activeSelf) {
                 MessageStruct mm = new MessageStruct();
                 mm.messageText = message;
-                mm.method1 = done;
+                mm.yesMethod = done;
                 mm.type = 2;
                 queue.Add(mm);
                 return;
@@ -32,8 +32,8 @@ namespace VelmeRel {
             if (myGameObject.activeSelf) {
                 MessageStruct mm = new MessageStruct();
                 mm.messageText = message;
-                mm.method1 = yes;
-                mm.method2 = no;
+                mm.yesMethod = yes;
+                mm.noMethod = no;
                 mm.type = 1;
                 queue.Add(mm);
                 return;
@@ -74,8 +74,8 @@ namespace VelmeRel {
             base.Deactivated();
             if (queue.Count > 0) {
                 string text = queue[0].messageText;
-                Action action1 = queue[0].method1;
-                Action action2 = queue[0].method2;
+                Action action1 = queue[0].yesMethod;
+                Action action2 = queue[0].noMethod;
                 int type = queue[0].type;
                 if (type == 1)
                     Ask(text, action1, action2);
@@ -88,7 +88,7 @@ namespace VelmeRel {
     public class MessageStruct {
         public string messageText;
         public int type;
-        public Action method1;
-        public Action method2;
+        public Action yesMethod;
+        public Action noMethod;
     }
 }
