@@ -73,6 +73,15 @@ public abstract class GameTest : IDisposable
         Launch();
     }
 
+    protected const string Phone = "989121234567";
+
+    /// <summary>Makes the billing stand-in report a paid subscription, as only a test may.</summary>
+    protected static void Pay(string phone = Phone)
+    {
+        Alraren.Instance.iap.paidToken = "token-1";
+        Alraren.Instance.iap.paidPhoneNumber = phone;
+    }
+
     /// <summary>Launches, plays the intro's part and waits out the splash.</summary>
     protected void EnterGame()
     {

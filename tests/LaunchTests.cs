@@ -26,8 +26,7 @@ public class LaunchTests : GameTest
     public void SubscriberGoesStraightToTheGame()
     {
         Launch();
-        Alraren.Instance.iap.paidToken = "token-1";
-        Alraren.Instance.iap.paidPhoneNumber = "989121234567";
+        Pay();
         Alraren.Instance.SubscribeRequest();
         Restart();
         Log.Clear();

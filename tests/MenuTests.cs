@@ -42,8 +42,7 @@ public class MenuTests : GameTest
     {
         EnterGame();
         ReopenStartPanel();
-        Alraren.Instance.iap.paidToken = "token-1";
-        Alraren.Instance.iap.paidPhoneNumber = "989121234567";
+        Pay();
         Alraren.Instance.waitOverlay.SetActive(true);
 
         Find<StartPanel>().SubscribeClick();

@@ -7,14 +7,6 @@ using Xunit;
 
 public class SubscriptionTests : GameTest
 {
-    const string Phone = "989121234567";
-
-    static void Pay(string phone = Phone)
-    {
-        Alraren.Instance.iap.paidToken = "token-1";
-        Alraren.Instance.iap.paidPhoneNumber = phone;
-    }
-
     static void Subscribe(string phone = Phone)
     {
         Pay(phone);
