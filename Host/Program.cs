@@ -49,10 +49,7 @@ public static class Program
             case null:
                 return;
             case "tap":
-                Input.SetMouseButton(true);
-                EngineLoop.Frame(FrameTime);
-                Input.SetMouseButton(false);
-                EngineLoop.Frame(FrameTime);
+                Tap();
                 break;
             case "hold":
                 Input.SetMouseButton(true);
@@ -61,8 +58,7 @@ public static class Program
                 EngineLoop.Frame(FrameTime);
                 break;
             case "key" when words.Length > 1 && words[1] == "escape":
-                Input.PressKey(KeyCode.Escape);
-                EngineLoop.Frame(FrameTime);
+                Escape();
                 break;
             case "wait":
                 EngineLoop.Run(Seconds(words), FrameTime);
@@ -90,6 +86,22 @@ public static class Program
                 Console.WriteLine(Help);
                 break;
         }
+    }
+
+    /// <summary>A tap: the button is down for one frame.</summary>
+    public static void Tap()
+    {
+        Input.SetMouseButton(true);
+        EngineLoop.Frame(FrameTime);
+        Input.SetMouseButton(false);
+        EngineLoop.Frame(FrameTime);
+    }
+
+    /// <summary>The back key, for one frame.</summary>
+    public static void Escape()
+    {
+        Input.PressKey(KeyCode.Escape);
+        EngineLoop.Frame(FrameTime);
     }
 
     static float Seconds(string[] words) => words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1;

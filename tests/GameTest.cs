@@ -99,19 +99,9 @@ public abstract class GameTest : IDisposable
 
     protected static void Run(float seconds) => EngineLoop.Run(seconds, Program.FrameTime);
 
-    protected static void Tap()
-    {
-        Input.SetMouseButton(true);
-        Frame();
-        Input.SetMouseButton(false);
-        Frame();
-    }
+    protected static void Tap() => Program.Tap();
 
-    protected static void Escape()
-    {
-        Input.PressKey(KeyCode.Escape);
-        Frame();
-    }
+    protected static void Escape() => Program.Escape();
 
     /// <summary>Taps whenever the bird drops below where it started, until the condition holds.</summary>
     protected static void FlyUntil(Func<bool> condition, float seconds = 60)
